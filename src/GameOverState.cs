@@ -6,12 +6,6 @@ using XELibrary4;
 
 namespace GearHead
 {
-    //****All of the Game Component/IGameState stuff
-    public interface IGameOverState : IGameState
-    {
-        int EndGameStatus { get; set; }
-    }
-
     /// <summary>
     /// End screen for a finished run: status 1 scrolls scenery behind the fixed car, 2 shows the
     /// broken car on a still background.
