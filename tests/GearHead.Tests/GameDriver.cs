@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GearHead.Tests
+{
+    /// <summary>
+    /// Runs the real game with its own loop and plays a script inside it, one step a frame:
+    /// the script yields how many updates to wait, or a part of the script to play first. Keys are pressed as a person does, through
+    /// SDL's event queue, which the game's loop reads on its next frame.
+    /// </summary>
+    public sealed class GameDriver : DrawableGameComponent
+    {
+        readonly Stack<IEnumerator<object>> script = new Stack<IEnumerator<object>>();
+        int wait;
+        bool captureNext;
+        Color[] frame;
+        public Exception Failure;
+        bool finished;
+
+        /// <summary>
+        /// Set by a script that ends the game itself; otherwise the game must not end before the
+        /// script does.
+        /// </summary>
+        public bool EndExpected;
+
+        public new GearHead Game { get; }
+        public int Updates { get; private set; }
+
+        GameDriver(GearHead game, Func<GameDriver, IEnumerable<object>> script) : base(game)
+        {
+            Game = game;
+            DrawOrder = int.MaxValue;
+            this.script.Push(script(this).GetEnumerator());
+        }
+
+        /// <summary>
+        /// Plays the script in a new game in a process of its own (MonoGame cannot start a
+        /// second game in one process here) and fails with what that process printed. The
+        /// script must be a static method.
+        /// </summary>
+        public static void Play(Func<GameDriver, IEnumerable<object>> script, bool licensed = false)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet");
+            start.ArgumentList.Add("exec");
+            start.ArgumentList.Add(typeof(GameDriver).Assembly.Location);
+            start.ArgumentList.Add(script.Method.DeclaringType.AssemblyQualifiedName);
+            start.ArgumentList.Add(script.Method.Name);
+            start.ArgumentList.Add(licensed.ToString());
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+
+            using (Process game = Process.Start(start))
+            {
+                Task<string> output = game.StandardOutput.ReadToEndAsync();
+                Task<string> errors = game.StandardError.ReadToEndAsync();
+                if (!game.WaitForExit(300000))
+                {
+                    game.Kill(true);
+                    Assert.Fail("The game did not end: " + output.Result + errors.Result);
+                }
+                Assert.True(game.ExitCode == 0, output.Result + errors.Result);
+            }
+        }
+
+        /// <summary>
+        /// In the game's own process: starts a new game, runs the script in it, and returns when
+        /// the game has ended.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            MethodInfo method = Type.GetType(args[0]).GetMethod(args[1],
+                BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            Func<GameDriver, IEnumerable<object>> script =
+                d => (IEnumerable<object>)method.Invoke(null, new object[] { d });
+            Guide.SetLicenseForTest(bool.Parse(args[2]));
+
+            using (GearHead game = new GearHead())
+            {
+                GameDriver driver = new GameDriver(game, script);
+                game.Components.Add(driver);
+                game.Run();
+                if (driver.Failure != null)
+                {
+                    Console.Error.WriteLine(driver.Failure);
+                    return 1;
+                }
+                if (!driver.finished && !driver.EndExpected)
+                {
+                    Console.Error.WriteLine("The game ended before the script did.");
+                    return 2;
+                }
+            }
+            return 0;
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            Updates++;
+            if (wait-- > 0)
+                return;
+            try
+            {
+                while (script.Count > 0)
+                {
+                    if (!script.Peek().MoveNext())
+                    {
+                        script.Pop();
+                        continue;
+                    }
+                    object step = script.Peek().Current;
+                    if (step is IEnumerable<object> part)
+                    {
+                        script.Push(part.GetEnumerator());
+                        continue;
+                    }
+                    wait = (int)step;
+                    return;
+                }
+                finished = true;
+                Game.Exit();
+            }
+            catch (Exception e)
+            {
+                Failure = e;
+                Game.Exit();
+            }
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            if (captureNext)
+            {
+                frame = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth *
+                    GraphicsDevice.PresentationParameters.BackBufferHeight];
+                GraphicsDevice.GetBackBufferData(frame);
+                captureNext = false;
+            }
+        }
+
+        #region Script helpers
+
+        /// <summary>
+        /// Presses and releases a key, each seen by the game's loop for at least one update.
+        /// </summary>
+        public IEnumerable<object> Press(Keys key)
+        {
+            return Hold(key, 1);
+        }
+
+        public IEnumerable<object> Hold(Keys key, int updates)
+        {
+            KeyEvent(key, true);
+            yield return Until(() => Keyboard.GetState().IsKeyDown(key), 60, key + " down");
+            yield return updates;
+            KeyEvent(key, false);
+            yield return Until(() => Keyboard.GetState().IsKeyUp(key), 60, key + " up");
+            yield return 1;
+        }
+
+        /// <summary>
+        /// Waits, a frame at a time, until the condition holds; fails after the given updates.
+        /// </summary>
+        public IEnumerable<object> Until(Func<bool> condition, int updates, string what)
+        {
+            int start = Updates;
+            while (!condition())
+            {
+                if (Updates - start > updates)
+                    throw new Exception("Timed out waiting for " + what);
+                yield return 0;
+            }
+        }
+
+        /// <summary>
+        /// Takes the next drawn frame; read it with Pixel.
+        /// </summary>
+        public IEnumerable<object> Capture()
+        {
+            frame = null;
+            captureNext = true;
+            while (frame == null)
+                yield return 0;
+        }
+
+        public Color Pixel(int x, int y)
+        {
+            return frame[y * GraphicsDevice.PresentationParameters.BackBufferWidth + x];
+        }
+
+        /// <summary>
+        /// From the splash, A goes to the title screen.
+        /// </summary>
+        public IEnumerable<object> SkipToTitle()
+        {
+            yield return Until(() => Game.gameManager.State == Game.DevIntroState.Value, 10, "the splash");
+            yield return Press(Keys.A);
+            yield return Until(() => Game.gameManager.State == Game.TitleIntroState.Value, 10, "the title");
+        }
+
+        /// <summary>
+        /// From the splash, A goes to the title screen, where Space breaks the car and Space again starts play.
+        /// </summary>
+        public IEnumerable<object> SkipToPlay()
+        {
+            yield return SkipToTitle();
+            yield return Press(Keys.Space);
+            yield return Press(Keys.Space);
+            yield return Until(() => Game.gameManager.State == Game.PlayingState.Value, 10, "play");
+        }
+
+        #endregion
+
+        #region SDL keyboard
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern int SDL_PushEvent(byte[] sdlEvent);
+
+        static void KeyEvent(Keys key, bool pressed)
+        {
+            int scancode, keycode;
+            switch (key)
+            {
+                case Keys.Space: scancode = 44; keycode = 32; break;
+                case Keys.Enter: scancode = 40; keycode = 13; break;
+                case Keys.Escape: scancode = 41; keycode = 27; break;
+                case Keys.Right: scancode = 79; keycode = 0x4000004F; break;
+                case Keys.Left: scancode = 80; keycode = 0x40000050; break;
+                case Keys.Down: scancode = 81; keycode = 0x40000051; break;
+                case Keys.Up: scancode = 82; keycode = 0x40000052; break;
+                default:
+                    if (key < Keys.A || key > Keys.Z)
+                        throw new ArgumentException("No SDL code for " + key);
+                    scancode = 4 + (key - Keys.A);
+                    keycode = 'a' + (key - Keys.A);
+                    break;
+            }
+
+            byte[] e = new byte[56];
+            BitConverter.GetBytes(pressed ? 0x300 : 0x301).CopyTo(e, 0);
+            e[12] = (byte)(pressed ? 1 : 0);
+            BitConverter.GetBytes(scancode).CopyTo(e, 16);
+            BitConverter.GetBytes(keycode).CopyTo(e, 20);
+            SDL_PushEvent(e);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Answers the next dialog with this title by pressing a key in it, as a person would.
+        /// </summary>
+        public static Process AnswerDialog(string title, string key)
+        {
+            return Process.Start("bash", new[] { "-c",
+                "for i in $(seq 100); do " +
+                "w=$(xwininfo -root -tree | awk -v t='\"" + title + "\": (' 'index($0, t) { print $1; exit }'); " +
+                "if [ -n \"$w\" ]; then sleep 0.5; xdotool key --window $w " + key + "; exit 0; fi; " +
+                "sleep 0.1; done; exit 1" });
+        }
+    }
+}
