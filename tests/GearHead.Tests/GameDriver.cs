@@ -157,6 +157,16 @@ namespace GearHead.Tests
             return Hold(key, 1);
         }
 
+        public void KeyDown(Keys key)
+        {
+            KeyEvent(key, true);
+        }
+
+        public void KeyUp(Keys key)
+        {
+            KeyEvent(key, false);
+        }
+
         public IEnumerable<object> Hold(Keys key, int updates)
         {
             KeyEvent(key, true);
@@ -218,7 +228,136 @@ namespace GearHead.Tests
             yield return Until(() => Game.gameManager.State == Game.PlayingState.Value, 10, "play");
         }
 
+        /// <summary>
+        /// Reads a field or property of an object of the game, public or not: of the playing
+        /// state when no object is given.
+        /// </summary>
+        public T Get<T>(string name, object of = null)
+        {
+            of = of ?? Game.PlayingState;
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type type = of.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, any);
+                if (field != null)
+                    return (T)field.GetValue(of);
+                PropertyInfo property = type.GetProperty(name, any);
+                if (property != null)
+                    return (T)property.GetValue(of);
+            }
+            throw new MissingMemberException(of.GetType().Name, name);
+        }
+
+        public object Player
+        {
+            get { return Get<object>("mySprite"); }
+        }
+
         #endregion
+
+        #region Playing a level
+
+        public float PlayerX
+        {
+            get { return Get<Vector2>("Position", Player).X; }
+        }
+
+        /// <summary>
+        /// Standing on the floor (not at the top of a jump, where the speed is also zero).
+        /// </summary>
+        public bool OnGround
+        {
+            get { return Get<Vector2>("Velocity", Player).Y == 0 && Get<Vector2>("Position", Player).Y > 520; }
+        }
+
+        /// <summary>
+        /// Waits for the countdown to end.
+        /// </summary>
+        public IEnumerable<object> UntilCountdownEnds()
+        {
+            return Until(() => Get<int>("readyCounter") == 0, 600, "the countdown");
+        }
+
+        /// <summary>
+        /// Waits to stand on the floor, then jumps, again until the player leaves the ground.
+        /// </summary>
+        public IEnumerable<object> Jump()
+        {
+            for (int tries = 0; tries < 10; tries++)
+            {
+                yield return Until(() => OnGround, 200, "landing");
+                float ground = Get<Vector2>("Position", Player).Y;
+                yield return Press(Keys.Space);
+                if (Get<Vector2>("Position", Player).Y < ground - 10)
+                    yield break;
+            }
+            throw new Exception("The player does not jump.");
+        }
+
+        public IEnumerable<object> WalkTo(float x)
+        {
+            KeyDown(Keys.Right);
+            yield return Until(() => PlayerX >= x, 3000, "walking to " + x);
+            KeyUp(Keys.Right);
+            yield return Until(() => Keyboard.GetState().IsKeyUp(Keys.Right), 60, "Right up");
+            yield return Until(() => OnGround, 120, "landing");
+        }
+
+        /// <summary>
+        /// Collects the placeholder layout's 27 parts: walks under each of its nine columns of
+        /// three part blocks and jumps into them, and the parts fall back onto the player.
+        /// </summary>
+        public IEnumerable<object> CollectParts()
+        {
+            for (int column = 6; column <= 22; column += 2)
+            {
+                yield return WalkTo(column * 48 - 10);
+                int[,] map = Get<int[,]>("Map", Get<Array>("myMaps").GetValue(0));
+                for (int jump = 0; map[7, column] + map[8, column] + map[9, column] != 0; jump++)
+                {
+                    if (jump == 6)
+                        throw new Exception("The part blocks in column " + column + " do not break.");
+                    yield return Jump();
+                }
+            }
+            yield return Until(() => Get<System.Collections.IList>("pickupObjects").Count == 0, 300,
+                "the last parts; parts " + Get<int>("parts") + ", lives " + Get<int>("Lives", Player));
+        }
+
+        /// <summary>
+        /// Runs right, jumping whenever standing (on the floor or a platform), until the
+        /// condition holds.
+        /// </summary>
+        public IEnumerable<object> HopUntil(Func<bool> condition, string what)
+        {
+            KeyDown(Keys.Right);
+            int start = Updates, standing = 0;
+            while (!condition())
+            {
+                if (Updates - start > 4000)
+                    throw new Exception("Timed out hopping to " + what + "; at " + PlayerX);
+                standing = Get<Vector2>("Velocity", Player).Y == 0 ? standing + 1 : 0;
+                if (standing > 2)
+                    yield return Press(Keys.Space);
+                else
+                    yield return 0;
+            }
+            KeyUp(Keys.Right);
+            yield return Until(() => Keyboard.GetState().IsKeyUp(Keys.Right), 60, "Right up");
+        }
+
+        /// <summary>
+        /// Plays a level of the placeholder layout to its end: the parts, then the car.
+        /// </summary>
+        public IEnumerable<object> PlayLevel()
+        {
+            yield return UntilCountdownEnds();
+            yield return CollectParts();
+            yield return HopUntil(() => Get<bool>("levelComplete"), "the car");
+        }
+
+        #endregion
+
 
         #region SDL keyboard
 

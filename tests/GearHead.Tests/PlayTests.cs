@@ -1,0 +1,206 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace GearHead.Tests
+{
+    /// <summary>
+    /// Playing a level of the placeholder layout: part blocks in columns 6 to 22, a gear, five
+    /// gears, a coin block and ten seconds in columns 24 to 27, a pit at columns 30 and 31.
+    /// </summary>
+    public class PlayTests
+    {
+        static readonly Color Head = new Color(0xf0, 0xc0, 0x90);
+
+        [Fact]
+        public void CountdownThenRunJumpAndCollect()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                Assert.True(d.Game.sound.IsPlaying(d.Game.desertSong));
+                Assert.True(d.Get<int>("readyCounter") > 200);
+                yield return d.UntilCountdownEnds();
+                Assert.Equal(180f, d.Get<float>("gameTimer"), 1);
+
+                // The HUD draws a head for each life.
+                yield return d.Capture();
+                Assert.Equal(Head, d.Pixel(270, 140));
+                Assert.Equal(Head, d.Pixel(310, 140));
+
+                // A part block breaks and its part falls back onto the player.
+                yield return d.WalkTo(6 * 48 - 10);
+                yield return d.Jump();
+                yield return d.Until(() => d.Get<int>("parts") == 1, 120, "a part");
+
+                // Walking on: a gear, five gears, and past the right edge the camera scrolls.
+                float timer = d.Get<float>("gameTimer");
+                yield return d.WalkTo(25 * 48 - 10);
+                Assert.Equal(6, d.Get<int>("gears"));
+                Assert.True(d.Get<Vector2[]>("pos")[0].X < 0);
+
+                // The coin block overhead gives a coin, which the next jump takes.
+                yield return d.Jump();
+                yield return d.Jump();
+                yield return d.Until(() => d.Get<int>("gears") > 6 || d.Get<float>("gameTimer") > timer + 5, 100, "the coin");
+                Assert.True(d.Game.sound.IsPlaying("CoinSound") || d.Get<float>("gameTimer") > timer + 5);
+
+                // Ten seconds more on the clock.
+                timer = d.Get<float>("gameTimer");
+                yield return d.WalkTo(27 * 48 + 5);
+                Assert.True(d.Get<float>("gameTimer") > timer + 9);
+            }
+        }
+
+        [Fact]
+        public void PartsThenTheCarCompleteTheLevelAndTheNextLoads()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.PlayLevel();
+                Assert.Equal(1, d.Get<int>("currentLevel"));
+                Assert.True(d.Game.sound.IsPlaying("FinishLevel"));
+
+                // The scene is blurred while the gears turn into points, 50 each.
+                int score = d.Get<int>("score"), gears = d.Get<int>("gears");
+                Assert.True(gears > 0);
+                yield return d.Until(() => d.Get<int>("blurCount") < 9, 200, "the blur");
+                yield return d.Until(() => d.Get<int>("gears") == 0, 200, "the gear bonus");
+                Assert.Equal(score + 50 * gears, d.Get<int>("score"));
+
+                // Then the next level loads, with the countdown.
+                yield return d.Until(() => !d.Get<bool>("levelComplete"), 1000, "the next level");
+                Assert.Equal(240, d.Get<int>("readyCounter"));
+                Assert.Equal(0, d.Get<int>("parts"));
+                Assert.True(d.PlayerX < 200);
+            }
+        }
+
+        [Fact]
+        public void TheCarWithoutEnoughPartsSaysHowManyAreMissing()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.UntilCountdownEnds();
+                yield return d.WalkTo(23 * 48);
+                yield return d.HopUntil(() => d.Get<bool>("needsMoreParts"), "the car");
+                Assert.False(d.Get<bool>("levelComplete"));
+                Assert.Equal(0, d.Get<int>("currentLevel"));
+            }
+        }
+
+        [Fact]
+        public void SecondStompKillsAnEnemyForAHundredPoints()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.UntilCountdownEnds();
+                yield return d.WalkTo(23 * 48);
+                IEnumerable<object> enemies = d.Get<IEnumerable>("enemies").Cast<object>();
+                yield return d.HopUntil(() => enemies.Any(e => d.Get<bool>("IsMad", e)), "a stomp");
+                Assert.True(d.Game.sound.IsPlaying("EnemySmash"));
+                Assert.Equal(0, d.Get<int>("score"));
+                int alive = enemies.Count(e => d.Get<bool>("IsAlive", e));
+
+                yield return d.HopUntil(() => d.Get<int>("score") > 0, "a kill");
+                Assert.Equal(100, d.Get<int>("score"));
+                Assert.Equal(alive - 1, enemies.Count(e => d.Get<bool>("IsAlive", e)));
+            }
+        }
+
+        [Fact]
+        public void AnEnemyTakesTheGearsThenALife()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.UntilCountdownEnds();
+                yield return d.WalkTo(29 * 48);
+                yield return d.HopUntil(() => d.PlayerX > 32 * 48, "over the pit");
+                Assert.True(d.Get<int>("gears") > 0);
+
+                // Walking on the floor into enemies: with gears they scatter, without them a
+                // life goes.
+                d.KeyDown(Keys.Right);
+                yield return d.Until(() => d.Get<int>("invincibleCounter") > 0, 3000, "a hit");
+                Assert.Equal(0, d.Get<int>("gears"));
+                Assert.Single(d.Get<IList>("looseCoins"));
+                Assert.True(d.Game.sound.IsPlaying("Grunt"));
+                Assert.Equal(2, d.Get<int>("Lives", d.Player));
+
+                yield return d.Until(() => d.Get<int>("Lives", d.Player) < 2, 3000, "a lost life");
+                Assert.True(d.Get<bool>("isDying"));
+                Assert.True(d.Game.sound.IsPlaying("DieSound"));
+                d.KeyUp(Keys.Right);
+                yield return 2;
+            }
+        }
+
+        [Fact]
+        public void FallingOffAndTheClockRunningOutEachCostALife()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.UntilCountdownEnds();
+                d.KeyDown(Keys.Right);
+                yield return d.Until(() => d.Get<int>("Lives", d.Player) == 1, 600, "falling into the pit");
+                d.KeyUp(Keys.Right);
+                Assert.True(d.Game.sound.IsPlaying("DieSound"));
+                // Back at the start after the death and the countdown.
+                yield return d.Until(() => !d.Get<bool>("isDying"), 100, "the respawn");
+                Assert.True(d.PlayerX < 200);
+                yield return d.UntilCountdownEnds();
+
+                // Three minutes would take too long to wait for: the clock is set near its end.
+                typeof(PlayingState).GetField("gameTimer", System.Reflection.BindingFlags.Instance |
+                    System.Reflection.BindingFlags.NonPublic).SetValue(d.Game.PlayingState, 0.5f);
+                yield return d.Until(() => d.Get<int>("Lives", d.Player) == 0, 60, "the time to run out");
+                Assert.Equal(0f, d.Get<float>("gameTimer"));
+                Assert.True(d.Game.sound.IsPlaying("DieSound"));
+            }
+        }
+
+        [Fact]
+        public void MovingPlatformsCarryThePlayer()
+        {
+            GameDriver.Play(Script);
+
+            static IEnumerable<object> Script(GameDriver d)
+            {
+                yield return d.SkipToPlay();
+                yield return d.UntilCountdownEnds();
+                yield return d.WalkTo(23 * 48);
+                yield return d.HopUntil(() => d.Get<bool>("onPlatform"), "a platform");
+
+                // The player stands on the platform and moves up and down with it.
+                IEnumerable<object> platforms = d.Get<IEnumerable>("platforms").Cast<object>();
+                object platform = platforms.Single(p => System.Math.Abs(
+                    d.Get<Vector2>("Position", p).Y - 43 - d.Get<Vector2>("Position", d.Player).Y) <= 3.5f);
+                float y = d.Get<Vector2>("Position", d.Player).Y;
+                yield return 20;
+                Assert.True(d.Get<bool>("onPlatform"));
+                Assert.NotEqual(y, d.Get<Vector2>("Position", d.Player).Y);
+                Assert.InRange(d.Get<Vector2>("Position", platform).Y - 43 - d.Get<Vector2>("Position", d.Player).Y, -3.5f, 3.5f);
+            }
+        }
+    }
+}
