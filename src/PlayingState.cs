@@ -462,8 +462,12 @@ namespace GearHead
 
         }
 
+        /// <summary>
+        /// Stops the player, so a respawn does not keep the speed of the fall that cost the life.
+        /// </summary>
         public void ResetPlayer()
         {
+            mySprite.Velocity = Vector2.Zero;
         }
 
         /// <summary>
@@ -651,8 +655,9 @@ namespace GearHead
             {
                 // In trial mode, once the player passes x 9000 on the third level or later, the
                 // buy screen is pushed once. trialComplete stops it from being pushed again every
-                // frame.
-                if (Guide.IsTrialMode && mySprite.Position.X > 9000 && currentLevel >= 2)
+                // frame. Not while a level-complete sequence runs: currentLevel has already moved
+                // on then, with the player still at the previous level's goal.
+                if (Guide.IsTrialMode && !levelComplete && mySprite.Position.X > 9000 && currentLevel >= 2)
                 {
                     trialComplete = true;
                     OurGame.gameManager.PushState(OurGame.BuyScreenState.Value, OurGame.controllingPlayer);
@@ -734,6 +739,7 @@ namespace GearHead
                         if (mySprite.Lives >= 0)
                         {
                             mySprite.Position = playerStartPositions[currentLevel];
+                            ResetPlayer();
                         }
 
                             // Resetting every layer offset returns the camera to the start of the

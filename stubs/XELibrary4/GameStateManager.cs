@@ -58,7 +58,8 @@ namespace XELibrary4
         /// </summary>
         public void ChangeState(GameState newState, PlayerIndex? player)
         {
-            states.Clear();
+            while (states.Count > 0)
+                RemoveState();
             AddState(newState, player);
             OnStateChanged();
         }
@@ -78,8 +79,18 @@ namespace XELibrary4
         public void PopState()
         {
             if (states.Count > 0)
-                states.RemoveAt(states.Count - 1);
+                RemoveState();
             OnStateChanged();
+        }
+
+        /// <summary>
+        /// A state off the stack is neither updated nor drawn.
+        /// </summary>
+        void RemoveState()
+        {
+            GameState state = states[states.Count - 1];
+            states.RemoveAt(states.Count - 1);
+            state.Enabled = state.Visible = false;
         }
 
         void AddState(GameState state, PlayerIndex? player)
@@ -88,6 +99,7 @@ namespace XELibrary4
             // States draw in stack order.
             state.DrawOrder = states.Count;
             states.Add(state);
+            state.Enabled = state.Visible = true;
 
             // Added once, the first time it becomes current: the game then initializes it and
             // loads its content before its first update.

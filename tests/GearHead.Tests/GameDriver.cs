@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -78,8 +79,9 @@ namespace GearHead.Tests
         /// </summary>
         public static int Main(string[] args)
         {
-            MethodInfo method = Type.GetType(args[0]).GetMethod(args[1],
-                BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            // The script, or the script of the test of that name.
+            MethodInfo method = Type.GetType(args[0]).GetMethods(BindingFlags.Static | BindingFlags.Public |
+                BindingFlags.NonPublic).First(m => m.Name == args[1] || m.Name.StartsWith("<" + args[1] + ">"));
             Func<GameDriver, IEnumerable<object>> script =
                 d => (IEnumerable<object>)method.Invoke(null, new object[] { d });
             Guide.SetLicenseForTest(bool.Parse(args[2]));
@@ -92,6 +94,12 @@ namespace GearHead.Tests
                 if (driver.Failure != null)
                 {
                     Console.Error.WriteLine(driver.Failure);
+                    Console.Error.WriteLine("State " + game.gameManager.State);
+                    if (driver.Get<object>("mySprite") != null)
+                        Console.Error.WriteLine("Player at " + driver.Get<Vector2>("Position", driver.Player) +
+                            " moving " + driver.Get<Vector2>("Velocity", driver.Player) + " on level " +
+                            driver.Get<int>("currentLevel") + " with " + driver.Get<int>("parts") + " parts and " +
+                            driver.Get<int>("Lives", driver.Player) + " lives after " + driver.Updates + " updates");
                     return 1;
                 }
                 if (!driver.finished && !driver.EndExpected)
@@ -103,9 +111,20 @@ namespace GearHead.Tests
             return 0;
         }
 
+        int lives = int.MaxValue;
+
         public override void Update(GameTime gameTime)
         {
             Updates++;
+            // Each lost life is told, to explain a failure.
+            if (Game.gameManager.State == Game.PlayingState.Value && Get<object>("mySprite") != null)
+            {
+                int now = Get<int>("Lives", Player);
+                if (now < lives && lives != int.MaxValue)
+                    Console.Error.WriteLine("Life lost at " + Get<Vector2>("Position", Player) + " with " +
+                        Get<int>("gears") + " gears on level " + Get<int>("currentLevel") + " after " + Updates + " updates");
+                lives = now;
+            }
             if (wait-- > 0)
                 return;
             try
@@ -196,6 +215,8 @@ namespace GearHead.Tests
         /// </summary>
         public IEnumerable<object> Capture()
         {
+            // A state made current in this update is drawn from the next one.
+            yield return 1;
             frame = null;
             captureNext = true;
             while (frame == null)
@@ -271,11 +292,12 @@ namespace GearHead.Tests
         }
 
         /// <summary>
-        /// Waits for the countdown to end.
+        /// Waits for the level to load, if one was completed, and for the countdown to end.
         /// </summary>
         public IEnumerable<object> UntilCountdownEnds()
         {
-            return Until(() => Get<int>("readyCounter") == 0, 600, "the countdown");
+            yield return Until(() => !Get<bool>("levelComplete"), 2000, "the level to load");
+            yield return Until(() => Get<int>("readyCounter") == 0, 600, "the countdown");
         }
 
         /// <summary>
@@ -294,12 +316,12 @@ namespace GearHead.Tests
             throw new Exception("The player does not jump.");
         }
 
-        public IEnumerable<object> WalkTo(float x)
+        public IEnumerable<object> WalkTo(float x, Keys direction = Keys.Right)
         {
-            KeyDown(Keys.Right);
-            yield return Until(() => PlayerX >= x, 3000, "walking to " + x);
-            KeyUp(Keys.Right);
-            yield return Until(() => Keyboard.GetState().IsKeyUp(Keys.Right), 60, "Right up");
+            KeyDown(direction);
+            yield return Until(() => direction == Keys.Right ? PlayerX >= x : PlayerX <= x, 3000, "walking to " + x);
+            KeyUp(direction);
+            yield return Until(() => Keyboard.GetState().IsKeyUp(direction), 60, direction + " up");
             yield return Until(() => OnGround, 120, "landing");
         }
 
@@ -325,18 +347,19 @@ namespace GearHead.Tests
         }
 
         /// <summary>
-        /// Runs right, jumping whenever standing (on the floor or a platform), until the
-        /// condition holds.
+        /// Runs right, jumping whenever standing (on the floor or a platform) from just before
+        /// the pit on, until the condition holds: the first jump clears the pit.
         /// </summary>
         public IEnumerable<object> HopUntil(Func<bool> condition, string what)
         {
             KeyDown(Keys.Right);
             int start = Updates, standing = 0;
+            float from = PlayerX;
             while (!condition())
             {
                 if (Updates - start > 4000)
-                    throw new Exception("Timed out hopping to " + what + "; at " + PlayerX);
-                standing = Get<Vector2>("Velocity", Player).Y == 0 ? standing + 1 : 0;
+                    throw new Exception("Timed out hopping to " + what + "; at " + PlayerX + " from " + from);
+                standing = Get<Vector2>("Velocity", Player).Y == 0 && PlayerX > 30 * 48 - 60 ? standing + 1 : 0;
                 if (standing > 2)
                     yield return Press(Keys.Space);
                 else

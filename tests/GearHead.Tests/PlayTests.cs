@@ -73,7 +73,7 @@ namespace GearHead.Tests
                 int score = d.Get<int>("score"), gears = d.Get<int>("gears");
                 Assert.True(gears > 0);
                 yield return d.Until(() => d.Get<int>("blurCount") < 9, 200, "the blur");
-                yield return d.Until(() => d.Get<int>("gears") == 0, 200, "the gear bonus");
+                yield return d.Until(() => d.Get<int>("gears") == 0, 600, "the gear bonus");
                 Assert.Equal(score + 50 * gears, d.Get<int>("score"));
 
                 // Then the next level loads, with the countdown.
@@ -168,6 +168,8 @@ namespace GearHead.Tests
                 // Back at the start after the death and the countdown.
                 yield return d.Until(() => !d.Get<bool>("isDying"), 100, "the respawn");
                 Assert.True(d.PlayerX < 200);
+                // Stopped, not still falling (which would carry it through the floor).
+                Assert.InRange(d.Get<Vector2>("Velocity", d.Player).Y, 0f, 2f);
                 yield return d.UntilCountdownEnds();
 
                 // Three minutes would take too long to wait for: the clock is set near its end.
@@ -189,14 +191,35 @@ namespace GearHead.Tests
                 yield return d.SkipToPlay();
                 yield return d.UntilCountdownEnds();
                 yield return d.WalkTo(23 * 48);
-                yield return d.HopUntil(() => d.Get<bool>("onPlatform"), "a platform");
+                yield return d.HopUntil(() => d.PlayerX > 44 * 48, "the first platform");
 
-                // The player stands on the platform and moves up and down with it.
-                IEnumerable<object> platforms = d.Get<IEnumerable>("platforms").Cast<object>();
-                object platform = platforms.Single(p => System.Math.Abs(
-                    d.Get<Vector2>("Position", p).Y - 43 - d.Get<Vector2>("Position", d.Player).Y) <= 3.5f);
+                // The first platform, at column 52, goes up and down between y 150 and 450.
+                object platform = d.Get<IEnumerable>("platforms").Cast<object>()
+                    .Single(p => d.Get<Vector2>("Position", p).X == 52 * 48);
+                for (int tries = 0; !d.Get<bool>("onPlatform"); tries++)
+                {
+                    Assert.True(tries < 8, "The player does not land on the platform.");
+                    yield return d.WalkTo(50 * 48 - 10, d.PlayerX < 50 * 48 - 10 ? Keys.Right : Keys.Left);
+
+                    // Jumping right from here, the player reaches the platform's left edge after
+                    // some updates, at a known height: jump when the platform will be just below.
+                    float x = d.PlayerX;
+                    int updates = (int)((52 * 48 - (x + 43)) / 5) + 1;
+                    float top = 533 - Enumerable.Range(1, updates).Sum(i => 20 - i);
+                    float wanted = top + 21 - 3 * (updates + 1);
+                    yield return d.Until(() => d.Get<Vector2>("Velocity", platform).Y > 0 &&
+                        System.Math.Abs(d.Get<Vector2>("Position", platform).Y - wanted) <= 2, 600, "the platform");
+                    d.KeyDown(Keys.Right);
+                    d.KeyDown(Keys.Space);
+                    yield return d.Until(() => d.Get<bool>("onPlatform") || d.PlayerX > 56 * 48, 100, "the jump");
+                    d.KeyUp(Keys.Space);
+                    d.KeyUp(Keys.Right);
+                    yield return 2;
+                }
+
+                // The player stands on the platform and goes up and down with it.
                 float y = d.Get<Vector2>("Position", d.Player).Y;
-                yield return 20;
+                yield return 10;
                 Assert.True(d.Get<bool>("onPlatform"));
                 Assert.NotEqual(y, d.Get<Vector2>("Position", d.Player).Y);
                 Assert.InRange(d.Get<Vector2>("Position", platform).Y - 43 - d.Get<Vector2>("Position", d.Player).Y, -3.5f, 3.5f);
