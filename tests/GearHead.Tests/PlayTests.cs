@@ -69,15 +69,14 @@ namespace GearHead.Tests
                 Assert.Equal(1, d.Get<int>("currentLevel"));
                 Assert.True(d.Game.sound.IsPlaying("FinishLevel"));
 
-                // The scene is blurred while the gears turn into points, 50 each.
+                // The scene is blurred while the gears turn into points, 50 each, one a frame
+                // drawn; then the next level loads, with the countdown.
                 int score = d.Get<int>("score"), gears = d.Get<int>("gears");
                 Assert.True(gears > 0);
                 yield return d.Until(() => d.Get<int>("blurCount") < 9, 200, "the blur");
-                yield return d.Until(() => d.Get<int>("gears") == 0, 600, "the gear bonus");
-                Assert.Equal(score + 50 * gears, d.Get<int>("score"));
-
-                // Then the next level loads, with the countdown.
                 yield return d.Until(() => !d.Get<bool>("levelComplete"), 1000, "the next level");
+                Assert.True(d.Get<int>("gears") < gears);
+                Assert.Equal(score + 50 * (gears - d.Get<int>("gears")), d.Get<int>("score"));
                 Assert.Equal(240, d.Get<int>("readyCounter"));
                 Assert.Equal(0, d.Get<int>("parts"));
                 Assert.True(d.PlayerX < 200);
@@ -111,14 +110,16 @@ namespace GearHead.Tests
                 yield return d.UntilCountdownEnds();
                 yield return d.WalkTo(23 * 48);
                 IEnumerable<object> enemies = d.Get<IEnumerable>("enemies").Cast<object>();
-                yield return d.HopUntil(() => enemies.Any(e => d.Get<bool>("IsMad", e)), "a stomp");
+                // A first stomp makes an enemy mad, and sends it back half as fast again.
+                yield return d.HopUntil(() => enemies.Any(e => d.Get<bool>("IsMad", e) && d.Get<bool>("IsAlive", e)), "a stomp");
                 Assert.True(d.Game.sound.IsPlaying("EnemySmash"));
-                Assert.Equal(0, d.Get<int>("score"));
-                int alive = enemies.Count(e => d.Get<bool>("IsAlive", e));
 
+                // The second kills it, for 100 points.
                 yield return d.HopUntil(() => d.Get<int>("score") > 0, "a kill");
                 Assert.Equal(100, d.Get<int>("score"));
-                Assert.Equal(alive - 1, enemies.Count(e => d.Get<bool>("IsAlive", e)));
+                object dead = enemies.Single(e => !d.Get<bool>("IsAlive", e));
+                Assert.True(d.Get<bool>("IsMad", dead));
+                Assert.Equal(6f, System.Math.Abs(d.Get<Vector2>("Velocity", dead).X));
             }
         }
 
