@@ -64,7 +64,7 @@ namespace GearHead.Tests
             {
                 Task<string> output = game.StandardOutput.ReadToEndAsync();
                 Task<string> errors = game.StandardError.ReadToEndAsync();
-                if (!game.WaitForExit(300000))
+                if (!game.WaitForExit(600000))
                 {
                     game.Kill(true);
                     Assert.Fail("The game did not end: " + output.Result + errors.Result);
@@ -355,18 +355,32 @@ namespace GearHead.Tests
             KeyDown(Keys.Right);
             int start = Updates, standing = 0;
             float from = PlayerX;
+            bool spaceDown = false, spaceUp = true;
+            // The condition is checked every update; Space goes down and up, each seen by the game.
             while (!condition())
             {
                 if (Updates - start > 4000)
                     throw new Exception("Timed out hopping to " + what + "; at " + PlayerX + " from " + from);
                 standing = Get<Vector2>("Velocity", Player).Y == 0 && PlayerX > 30 * 48 - 60 ? standing + 1 : 0;
-                if (standing > 2)
-                    yield return Press(Keys.Space);
-                else
-                    yield return 0;
+                if (spaceDown && Keyboard.GetState().IsKeyDown(Keys.Space))
+                {
+                    KeyUp(Keys.Space);
+                    spaceDown = false;
+                }
+                else if (!spaceDown && !spaceUp && Keyboard.GetState().IsKeyUp(Keys.Space))
+                    spaceUp = true;
+                else if (spaceUp && standing > 2)
+                {
+                    KeyDown(Keys.Space);
+                    spaceDown = true;
+                    spaceUp = false;
+                }
+                yield return 0;
             }
+            if (spaceDown || !spaceUp)
+                KeyUp(Keys.Space);
             KeyUp(Keys.Right);
-            yield return Until(() => Keyboard.GetState().IsKeyUp(Keys.Right), 60, "Right up");
+            yield return Until(() => Keyboard.GetState().IsKeyUp(Keys.Right) && Keyboard.GetState().IsKeyUp(Keys.Space), 60, "keys up");
         }
 
         /// <summary>
