@@ -16,8 +16,9 @@ namespace GearHead.Tests
 {
     /// <summary>
     /// Runs the real game with its own loop and plays a script inside it, one step a frame:
-    /// the script yields how many updates to wait, or a part of the script to play first. Keys are pressed as a person does, through
-    /// SDL's event queue, which the game's loop reads on its next frame.
+    /// the script yields how many updates to wait, or a part of the script to play first.
+    /// Keys are pressed as a person does, through SDL's event queue, which the game's loop reads
+    /// on its next frame.
     /// </summary>
     public sealed class GameDriver : DrawableGameComponent
     {
@@ -173,7 +174,12 @@ namespace GearHead.Tests
         /// </summary>
         public IEnumerable<object> Press(Keys key)
         {
-            return Hold(key, 1);
+            KeyEvent(key, true);
+            yield return Until(() => Keyboard.GetState().IsKeyDown(key), 60, key + " down");
+            yield return 1;
+            KeyEvent(key, false);
+            yield return Until(() => Keyboard.GetState().IsKeyUp(key), 60, key + " up");
+            yield return 1;
         }
 
         public void KeyDown(Keys key)
@@ -184,16 +190,6 @@ namespace GearHead.Tests
         public void KeyUp(Keys key)
         {
             KeyEvent(key, false);
-        }
-
-        public IEnumerable<object> Hold(Keys key, int updates)
-        {
-            KeyEvent(key, true);
-            yield return Until(() => Keyboard.GetState().IsKeyDown(key), 60, key + " down");
-            yield return updates;
-            KeyEvent(key, false);
-            yield return Until(() => Keyboard.GetState().IsKeyUp(key), 60, key + " up");
-            yield return 1;
         }
 
         /// <summary>
@@ -342,8 +338,7 @@ namespace GearHead.Tests
                     yield return Jump();
                 }
             }
-            yield return Until(() => Get<System.Collections.IList>("pickupObjects").Count == 0, 300,
-                "the last parts; parts " + Get<int>("parts") + ", lives " + Get<int>("Lives", Player));
+            yield return Until(() => Get<System.Collections.IList>("pickupObjects").Count == 0, 300, "the last parts");
         }
 
         /// <summary>
