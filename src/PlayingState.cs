@@ -655,9 +655,8 @@ namespace GearHead
             {
                 // In trial mode, once the player passes x 9000 on the third level or later, the
                 // buy screen is pushed once. trialComplete stops it from being pushed again every
-                // frame. Not while a level-complete sequence runs: currentLevel has already moved
-                // on then, with the player still at the previous level's goal.
-                if (Guide.IsTrialMode && !levelComplete && mySprite.Position.X > 9000 && currentLevel >= 2)
+                // frame.
+                if (Guide.IsTrialMode && mySprite.Position.X > 9000 && currentLevel >= 2)
                 {
                     trialComplete = true;
                     OurGame.gameManager.PushState(OurGame.BuyScreenState.Value, OurGame.controllingPlayer);

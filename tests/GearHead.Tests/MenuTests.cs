@@ -131,7 +131,7 @@ namespace GearHead.Tests
         }
 
         [Fact]
-        public void TheTrialStopsAtTheBuyScreenOnTheThirdLevel()
+        public void TheTrialStopsAtTheBuyScreenAtTheSecondLevelsGoal()
         {
             GameDriver.Play(Script);
 
@@ -139,11 +139,12 @@ namespace GearHead.Tests
             {
                 yield return d.SkipToPlay();
                 yield return d.PlayLevel();
-                yield return d.PlayLevel();
+                Assert.NotSame(d.Game.BuyScreenState.Value, d.Game.gameManager.State);
                 yield return d.UntilCountdownEnds();
-                Assert.Equal(2, d.Get<int>("currentLevel"));
-                yield return d.WalkTo(23 * 48);
+                yield return d.CollectParts();
                 yield return d.HopUntil(() => d.Game.gameManager.State == d.Game.BuyScreenState.Value, "the buy screen");
+                // The goal has moved the level on, with the player still at it.
+                Assert.Equal(2, d.Get<int>("currentLevel"));
                 Assert.True(d.PlayerX > 9000);
                 // The game stays drawn under the buy screen, frozen.
                 Assert.True(d.Game.PlayingState.Value.Visible);
