@@ -3,6 +3,7 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static GearHead.Tests.PlaceholderColors;
 
 namespace GearHead.Tests
 {
@@ -11,11 +12,6 @@ namespace GearHead.Tests
     /// </summary>
     public class MenuTests
     {
-        static readonly Color Help = new Color(0x20, 0x60, 0x80);
-        static readonly Color BrokenCar = new Color(0x60, 0x50, 0x50);
-        static readonly Color Credits = new Color(0x30, 0x30, 0x70);
-        static readonly Color Congratulations = new Color(0xe0, 0xb0, 0x20);
-
         static IEnumerable<object> Choose(GameDriver d, int entry)
         {
             while (d.Get<int>("selected", d.Game.PausedState) < entry)

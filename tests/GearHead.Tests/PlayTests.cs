@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static GearHead.Tests.PlaceholderColors;
 
 namespace GearHead.Tests
 {
@@ -13,8 +14,6 @@ namespace GearHead.Tests
     /// </summary>
     public class PlayTests
     {
-        static readonly Color Head = new Color(0xf0, 0xc0, 0x90);
-
         [Fact]
         public void CountdownThenRunJumpAndCollect()
         {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static GearHead.Tests.PlaceholderColors;
 
 namespace GearHead.Tests
 {
@@ -12,12 +13,6 @@ namespace GearHead.Tests
     /// </summary>
     public class TitleTests
     {
-        static readonly Color Car = new Color(0xc0, 0x30, 0x30);
-        static readonly Color BrokenCar = new Color(0x60, 0x50, 0x50);
-        static readonly Color Sky = new Color(0x87, 0xb7, 0xe0);
-        static readonly Color Help = new Color(0x20, 0x60, 0x80);
-        static readonly Color OtherGames = new Color(0x80, 0x40, 0x80);
-
         [Fact]
         public void SplashMovesToTheTitleAfterItsTime()
         {
