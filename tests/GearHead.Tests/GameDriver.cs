@@ -323,13 +323,16 @@ namespace GearHead.Tests
 
         /// <summary>
         /// Collects the placeholder layout's 27 parts: walks under each of its nine columns of
-        /// three part blocks and jumps into them, and the parts fall back onto the player.
+        /// three part blocks and jumps into them, and the parts fall back onto the player, who
+        /// walks on once they are all taken. The player (43 pixels wide) stops from 40 pixels
+        /// before a column on, so that it stands under the column and catches its parts however
+        /// late the game sees the key go up.
         /// </summary>
         public IEnumerable<object> CollectParts()
         {
             for (int column = 6; column <= 22; column += 2)
             {
-                yield return WalkTo(column * 48 - 10);
+                yield return WalkTo(column * 48 - 40);
                 int[,] map = Get<int[,]>("Map", Get<Array>("myMaps").GetValue(0));
                 for (int jump = 0; map[7, column] + map[8, column] + map[9, column] != 0; jump++)
                 {
@@ -337,13 +340,15 @@ namespace GearHead.Tests
                         throw new Exception("The part blocks in column " + column + " do not break.");
                     yield return Jump();
                 }
+                yield return Until(() => Get<System.Collections.IList>("pickupObjects").Count == 0, 300,
+                    "the parts of column " + column);
             }
-            yield return Until(() => Get<System.Collections.IList>("pickupObjects").Count == 0, 300, "the last parts");
         }
 
         /// <summary>
-        /// Runs right, jumping whenever standing (on the floor or a platform) from just before
-        /// the pit on, until the condition holds: the first jump clears the pit.
+        /// Runs right, jumping whenever standing (on the floor or a platform) from x 1300 on,
+        /// until the condition holds: the first jump clears the pit (x 1440 to 1536) from
+        /// anywhere between there and the pit's edge.
         /// </summary>
         public IEnumerable<object> HopUntil(Func<bool> condition, string what)
         {
@@ -356,7 +361,7 @@ namespace GearHead.Tests
             {
                 if (Updates - start > 4000)
                     throw new Exception("Timed out hopping to " + what + "; at " + PlayerX + " from " + from);
-                standing = Get<Vector2>("Velocity", Player).Y == 0 && PlayerX > 30 * 48 - 60 ? standing + 1 : 0;
+                standing = Get<Vector2>("Velocity", Player).Y == 0 && PlayerX > 1300 ? standing + 1 : 0;
                 if (spaceDown && Keyboard.GetState().IsKeyDown(Keys.Space))
                 {
                     KeyUp(Keys.Space);

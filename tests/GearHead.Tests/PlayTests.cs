@@ -9,8 +9,9 @@ using static GearHead.Tests.PlaceholderColors;
 namespace GearHead.Tests
 {
     /// <summary>
-    /// Playing a level of the placeholder layout: part blocks in columns 6 to 22, a gear, five
-    /// gears, a coin block and ten seconds in columns 24 to 27, a pit at columns 30 and 31.
+    /// Playing a level of the placeholder layout: part blocks in columns 6 to 22; a gear, five
+    /// gears and a gear in columns 24 to 26 and ten seconds in column 27, with a coin block over
+    /// column 25; a pit at columns 30 and 31.
     /// </summary>
     public class PlayTests
     {
@@ -33,20 +34,23 @@ namespace GearHead.Tests
                 Assert.Equal(Head, d.Pixel(310, 140));
 
                 // A part block breaks and its part falls back onto the player.
-                yield return d.WalkTo(6 * 48 - 10);
+                yield return d.WalkTo(6 * 48 - 40);
                 yield return d.Jump();
                 yield return d.Until(() => d.Get<int>("parts") == 1, 120, "a part");
 
-                // Walking on: a gear, five gears, and past the right edge the camera scrolls.
+                // Walking on under the coin block: a gear, five gears, and the gear of column 26
+                // where the player (43 pixels wide) has stopped over it; past the right edge the
+                // camera scrolls.
                 float timer = d.Get<float>("gameTimer");
-                yield return d.WalkTo(25 * 48 - 10);
-                Assert.Equal(6, d.Get<int>("gears"));
+                yield return d.WalkTo(24 * 48 + 10);
+                int gears = d.PlayerX + 43 > 26 * 48 ? 7 : 6;
+                Assert.Equal(gears, d.Get<int>("gears"));
                 Assert.True(d.Get<Vector2[]>("pos")[0].X < 0);
 
                 // The coin block overhead gives a coin, which the next jump takes.
                 yield return d.Jump();
                 yield return d.Jump();
-                yield return d.Until(() => d.Get<int>("gears") > 6 || d.Get<float>("gameTimer") > timer + 5, 100, "the coin");
+                yield return d.Until(() => d.Get<int>("gears") > gears || d.Get<float>("gameTimer") > timer + 5, 100, "the coin");
                 Assert.True(d.Game.sound.IsPlaying("CoinSound") || d.Get<float>("gameTimer") > timer + 5);
 
                 // Ten seconds more on the clock.
@@ -64,6 +68,10 @@ namespace GearHead.Tests
             static IEnumerable<object> Script(GameDriver d)
             {
                 yield return d.SkipToPlay();
+                // The enemies are tested on their own: here one met on the way could scatter the
+                // gears that the level's end pays for, so they are taken out of this level.
+                foreach (object enemy in d.Get<IEnumerable>("enemies"))
+                    enemy.GetType().GetProperty("IsAlive").SetValue(enemy, false);
                 yield return d.PlayLevel();
                 Assert.Equal(1, d.Get<int>("currentLevel"));
                 Assert.True(d.Game.sound.IsPlaying("FinishLevel"));
@@ -131,7 +139,7 @@ namespace GearHead.Tests
             {
                 yield return d.SkipToPlay();
                 yield return d.UntilCountdownEnds();
-                yield return d.WalkTo(29 * 48);
+                yield return d.WalkTo(27 * 48);
                 yield return d.HopUntil(() => d.PlayerX > 32 * 48, "over the pit");
                 Assert.True(d.Get<int>("gears") > 0);
 
