@@ -39,11 +39,11 @@ namespace GearHead.Tests
                 yield return d.Until(() => d.Get<int>("parts") == 1, 120, "a part");
 
                 // Walking on under the coin block: a gear, five gears, and the gear of column 26
-                // where the player (43 pixels wide) has stopped over it; past the right edge the
-                // camera scrolls.
+                // where the player's box has stopped over it; past the right edge the camera
+                // scrolls.
                 float timer = d.Get<float>("gameTimer");
                 yield return d.WalkTo(24 * 48 + 10);
-                int gears = d.PlayerX + 43 > 26 * 48 ? 7 : 6;
+                int gears = d.Get<Rectangle>("BoundingRectangle", d.Player).Right > 26 * 48 ? 7 : 6;
                 Assert.Equal(gears, d.Get<int>("gears"));
                 Assert.True(d.Get<Vector2[]>("pos")[0].X < 0);
 
