@@ -35,8 +35,9 @@ namespace GearHead.Tests
             {
                 yield return d.SkipToTitle();
                 Assert.True(d.Game.sound.IsPlaying(d.Game.introSong));
-                // The car comes in from the left edge at 10 pixels an update.
-                yield return 130;
+                // The car comes in from the left edge at 10 pixels an update. From x 0 on it still
+                // covers x 560 for 56 updates, more than the game's loop runs before it draws.
+                yield return d.Until(() => d.Get<Vector2>("carPos", d.Game.TitleIntroState).X >= 0, 150, "the car");
                 yield return d.Capture();
                 Assert.Equal(Car, d.Pixel(560, 530));
 
