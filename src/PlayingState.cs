@@ -1521,6 +1521,12 @@ namespace GearHead
                             foundCoin = true;                           
                             break;
                         default:
+                            // One life a frame: a second hazard tile, or one touched on the frame
+                            // an enemy already took a life, costs nothing more.
+                            if (isDying)
+                            {
+                                break;
+                            }
                             readyCounter = 240;
                             OurGame.sound.Play("DieSound");
                             mySprite.Lives -= 1;

@@ -186,6 +186,21 @@ namespace GearHead.Tests
                 yield return d.Until(() => d.Get<int>("Lives", d.Player) == 0, 60, "the time to run out");
                 Assert.Equal(0f, d.Get<float>("gameTimer"));
                 Assert.True(d.Game.sound.IsPlaying("DieSound"));
+
+                // Any other tile of the coin layer is a hazard; the placeholder layout has none, so
+                // two are put where the player stands across a column's edge. Touching both at
+                // once costs one life, the last.
+                yield return d.Until(() => !d.Get<bool>("isDying"), 100, "the respawn");
+                yield return d.UntilCountdownEnds();
+                Rectangle box = d.Get<Rectangle>("BoundingRectangle", d.Player);
+                for (; box.Left / 48 == (box.Right - 1) / 48; box = d.Get<Rectangle>("BoundingRectangle", d.Player))
+                    yield return d.WalkTo(d.PlayerX + 10);
+                object coinMap = d.Get<System.Array>("myMaps").GetValue(1);
+                d.Get<int[,]>("Map", coinMap)[(box.Bottom - 1) / 48, box.Left / 48] = 1;
+                d.Get<int[,]>("Map", coinMap)[(box.Bottom - 1) / 48, (box.Right - 1) / 48] = 1;
+                coinMap.GetType().GetMethod("BuildChunk").Invoke(coinMap, null);
+                yield return d.Until(() => d.Get<bool>("isDying"), 10, "the hazards");
+                Assert.Equal(-1, d.Get<int>("Lives", d.Player));
             }
         }
 
