@@ -304,21 +304,25 @@ namespace GearHead
             int yTile = tile / 40;
             float xT = xTile / 40.0f;
             float yT = yTile / 10.0f;
-            // Corners 0 and 2 are inset by 0.01 in u, and corner 0 in v as well, unlike corners 1
-            // and 3.
-            Vertices[0].TextureCoordinate = new Vector2(xT + .01f, yT + .01f);
+            // The left and top edges (corners 0 and 2 in u, 0 and 3 in v) are inset by 0.001, as
+            // in AnimatedSprite2D, to keep samples off the neighbouring tile.
+            Vertices[0].TextureCoordinate = new Vector2(xT + .001f, yT + .001f);
             Vertices[1].TextureCoordinate = new Vector2(xT + .025f * tileScale.X, yT + .1f * tileScale.Y);
-            Vertices[2].TextureCoordinate = new Vector2(xT + .01f, yT + .1f * tileScale.Y);
-            Vertices[3].TextureCoordinate = new Vector2(xT + .025f * tileScale.X, yT);
+            Vertices[2].TextureCoordinate = new Vector2(xT + .001f, yT + .1f * tileScale.Y);
+            Vertices[3].TextureCoordinate = new Vector2(xT + .025f * tileScale.X, yT + .001f);
         }
 
         /// <summary>
-        /// Fresh vertex and index buffers are created on every call, which is every update.
+        /// The vertex and index buffers are made on the first call; every call, which is every
+        /// update, fills them again.
         /// </summary>
         public void setBuffers()
         {
-            vertexBuffer = new DynamicVertexBuffer(graphics.GraphicsDevice, typeof(VertexPositionTexture), vertices.Length, BufferUsage.None);
-            indexBuffer = new DynamicIndexBuffer(graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.None);
+            if (vertexBuffer == null)
+            {
+                vertexBuffer = new DynamicVertexBuffer(graphics.GraphicsDevice, typeof(VertexPositionTexture), vertices.Length, BufferUsage.None);
+                indexBuffer = new DynamicIndexBuffer(graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.None);
+            }
             vertexBuffer.SetData<VertexPositionTexture>(vertices);
             indexBuffer.SetData<int>(indices);
         }

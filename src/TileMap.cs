@@ -137,7 +137,12 @@ namespace GearHead
 
             if (vertList.Count > 0)
             {
-                //setup vertex/index buffers
+                //setup vertex/index buffers, releasing those of the last build
+                if (vertexBuffer != null)
+                {
+                    vertexBuffer.Dispose();
+                    indexBuffer.Dispose();
+                }
                 vertexBuffer = new DynamicVertexBuffer(graphics.GraphicsDevice, typeof(VertexPositionTexture), vertList.Count, BufferUsage.None);
                 indexBuffer = new DynamicIndexBuffer(graphics.GraphicsDevice, IndexElementSize.ThirtyTwoBits, indList.Count, BufferUsage.None);
                 vertexBuffer.SetData<VertexPositionTexture>(vertList.ToArray(), 0, vertList.Count);

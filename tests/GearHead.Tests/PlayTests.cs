@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static GearHead.Tests.PlaceholderColors;
@@ -33,6 +34,10 @@ namespace GearHead.Tests
                 Assert.Equal(Head, d.Pixel(270, 140));
                 Assert.Equal(Head, d.Pixel(310, 140));
 
+                // The player's quad is drawn from the same buffers all along, filled again each
+                // update.
+                object buffer = d.Get<object>("VertexBuffer", d.Player);
+
                 // A part block breaks and its part falls back onto the player.
                 yield return d.WalkTo(6 * 48 - 40);
                 yield return d.Jump();
@@ -57,6 +62,7 @@ namespace GearHead.Tests
                 timer = d.Get<float>("gameTimer");
                 yield return d.WalkTo(27 * 48 + 5);
                 Assert.True(d.Get<float>("gameTimer") > timer + 9);
+                Assert.Same(buffer, d.Get<object>("VertexBuffer", d.Player));
             }
         }
 
@@ -219,6 +225,13 @@ namespace GearHead.Tests
                 // The first platform, at column 52, goes up and down between y 150 and 450.
                 object platform = d.Get<IEnumerable>("platforms").Cast<object>()
                     .Single(p => d.Get<Vector2>("Position", p).X == 52 * 48);
+                // It shows the whole of tile 83 (column 3, row 2 of the sheet): the left and top
+                // edges are inset alike, and little.
+                Vector2[] corners = d.Get<VertexPositionTexture[]>("Vertices", platform).Select(v => v.TextureCoordinate).ToArray();
+                Assert.Equal(corners[0].X, corners[2].X);
+                Assert.Equal(corners[0].Y, corners[3].Y);
+                Assert.InRange(corners[0].X - 3 / 40f, 0f, .002f);
+                Assert.InRange(corners[0].Y - 2 / 10f, 0f, .002f);
                 for (int tries = 0; !d.Get<bool>("onPlatform"); tries++)
                 {
                     Assert.True(tries < 8, "The player does not land on the platform.");
