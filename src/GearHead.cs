@@ -143,12 +143,6 @@ namespace GearHead
             // Event system for users signing in and out
             SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
             SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(SignedInGamer_SignedIn);
-            // Only gamers already signed in at start-up get their presence set here; later
-            // sign-ins are not updated.
-            foreach (SignedInGamer gamer in Gamer.SignedInGamers)
-            {
-                gamer.Presence.PresenceMode = GamerPresenceMode.PuzzleMode;
-            }
         }
 
         public void killAllVibration()
@@ -215,6 +209,13 @@ namespace GearHead
             gamerIndex = new int[4];
 
             base.Initialize();
+
+            // Only gamers already signed in at start-up get their presence set here, once
+            // base.Initialize has started the gamer services; later sign-ins are not updated.
+            foreach (SignedInGamer gamer in Gamer.SignedInGamers)
+            {
+                gamer.Presence.PresenceMode = GamerPresenceMode.PuzzleMode;
+            }
         }
 
         /// <summary>
