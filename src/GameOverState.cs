@@ -64,8 +64,9 @@ namespace GearHead
 
             mountainPos = new Vector2[2];
             mountainPos[0] = new Vector2(300, 264);
-            // The second mountain strip sits one screen width to the right of the first.
-            mountainPos[1] = new Vector2(300 + 1280, 264);
+            // The second mountain strip sits one screen width to the left of the first, so the
+            // two tile while moving right.
+            mountainPos[1] = new Vector2(300 - 1280, 264);
 
             base.Initialize();
         }

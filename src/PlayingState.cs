@@ -1119,7 +1119,7 @@ namespace GearHead
 
         /// <summary>
         /// Restarts the music only when the song for the current world is not already playing.
-        /// Level indices 4-7 use jungleSong and 8 and up use iceSong.
+        /// Level indices 4-7 (ice) use iceSong and 8 and up (jungle) use jungleSong.
         /// </summary>
         private void SetLevelMusic()
         {
@@ -1133,16 +1133,16 @@ namespace GearHead
             }
             else if (currentLevel <= 7)
             {
-                if (OurGame.sound.IsPlaying(OurGame.jungleSong) == false)
+                if (OurGame.sound.IsPlaying(OurGame.iceSong) == false)
                 {
                     OurGame.sound.StopAll();
-                    OurGame.sound.Play(OurGame.jungleSong);
+                    OurGame.sound.Play(OurGame.iceSong);
                 }
             }
-            else if (OurGame.sound.IsPlaying(OurGame.iceSong) == false)
+            else if (OurGame.sound.IsPlaying(OurGame.jungleSong) == false)
             {
                 OurGame.sound.StopAll();
-                OurGame.sound.Play(OurGame.iceSong);
+                OurGame.sound.Play(OurGame.jungleSong);
             }
         }
 
@@ -1881,7 +1881,7 @@ namespace GearHead
                 // death.
                 if (gameTimer <= 0 && readyCounter == 240)
                 {
-                    string t = "Time's Up;";
+                    string t = "Time Up";
                     int offset = (int)(OurGame.bigGameFont.MeasureString(t).X / 2);
                     DrawCrazyText(ref OurGame.bigGameFont, "Time Up", new Vector2(screenCenter.X - offset, 200), 4, Color.White);
                 }
