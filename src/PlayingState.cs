@@ -1761,7 +1761,7 @@ namespace GearHead
 
                     spriteBatch.Draw(levelCompleteTexture, screenCenter+rattleUp,
                                         null, Color.White, 0,
-                                        textureOffset, (float)textScale,
+                                        textureOffset, textScale,
                                         SpriteEffects.None, 0);
 
                     if (gears > 0)
@@ -1854,11 +1854,11 @@ namespace GearHead
                             // from full size toward zero.
                             if (readyCounter / 60 >= 1)
                             {
-                                DrawCrazyZoomingText(ref OurGame.bigGameFont, "" + readyCounter / 60, new Vector2(640, 425), 4, ((float)(readyCounter % 60) / (float)(60)));
+                                DrawCrazyZoomingText(ref OurGame.bigGameFont, "" + readyCounter / 60, new Vector2(640, 425), 4, ((float)(readyCounter % 60) / 60));
                             }
                             else
                             {
-                                DrawCrazyZoomingText(ref OurGame.bigGameFont, "GO", new Vector2(640, 425), 4, ((float)(readyCounter % 60) / (float)(60)));
+                                DrawCrazyZoomingText(ref OurGame.bigGameFont, "GO", new Vector2(640, 425), 4, ((float)(readyCounter % 60) / 60));
                             }
 
                             if (gameFlash)

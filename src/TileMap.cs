@@ -177,7 +177,7 @@ namespace GearHead
             float tileSize = 48.0f;
             // The row index becomes screen X and the column index screen Y, so map[c, r] appears
             // transposed on screen.
-            Vector3 scrLoc = new Vector3((float)r, (float)c, 0.0f) + new Vector3(0, 0, 0);
+            Vector3 scrLoc = new Vector3(r, c, 0.0f) + new Vector3(0, 0, 0);
 
             //************* Texture Coordinates ***********///
             //The texture holds 40 cells per row, each cell is 0.025 wide
