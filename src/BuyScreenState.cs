@@ -42,8 +42,6 @@ namespace GearHead
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = GraphicsDevice;
-
             //set up buy game screen
             buyTexture = Content.Load<Texture2D>(@"Textures\NewBuyScreen");
 

@@ -123,13 +123,6 @@ namespace GearHead
             colVec4.W = fadeAmount;
 
 
-            Viewport viewport = GraphicsDevice.Viewport;
-
-            Vector2 center = new Vector2(viewport.Width / 2, viewport.Height / 2);
-
-
-
-
             OurGame.SpriteBatch.Begin();
 
             OurGame.SpriteBatch.Draw(fadeTexture, Vector2.Zero, new Color(colVec4));

@@ -175,7 +175,6 @@ namespace GearHead
             }
 
             Texture2D dstTexture = null;
-            Rectangle srcRectangle = new Rectangle(0, 0, srcTexture.Width, srcTexture.Height);
             Rectangle dstRectangle1 = new Rectangle(0, 0, renderTarget1.Width, renderTarget1.Height);
             Rectangle dstRectangle2 = new Rectangle(0, 0, renderTarget2.Width, renderTarget2.Height);
 

@@ -647,10 +647,6 @@ namespace GearHead
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public override void Update(GameTime gameTime)
         {
-            // newState is read here but nothing below uses it. All input goes through
-            // OurGame.input.
-            KeyboardState newState = Keyboard.GetState();
-
             if (!trialComplete)
             {
                 // In trial mode, once the player passes x 9000 on the third level or later, the

@@ -103,8 +103,6 @@ namespace GearHead
         /// </summary>
         protected override void LoadContent()
         {
-            GraphicsDevice device = this.GraphicsDevice;
-
             cloudTexture = Content.Load<Texture2D>(@"DesertClouds");
             hillTexture = Content.Load<Texture2D>(@"Textures\Hills");
             mountainTexture = Content.Load<Texture2D>(@"Textures\Mountains");
