@@ -61,12 +61,12 @@ namespace GearHead
                 Direction = FacingDirection.Right;
                 // Animation row 1 faces right and row 0 faces left; frSeq must have at least two
                 // rows.
-                AnimType = 1;
+                AnimType = (int)EnemyAnimations.RunRight;
             }
             else if (Velocity.X < 0)
             {
                 Direction = FacingDirection.Left;
-                AnimType = 0;
+                AnimType = (int)EnemyAnimations.RunLeft;
             }
 
             base.update(gameTime, map, coinMap, animBlocks, pickups);

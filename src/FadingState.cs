@@ -100,7 +100,7 @@ namespace GearHead
                 OurGame.sound.StopAll();
 
                 // EndGameStatus 1 is a win; any other value plays the lose sound.
-                if (OurGame.GameOverState.EndGameStatus == 1)
+                if (OurGame.GameOverState.EndGameStatus == (int)GameStatuses.Win)
                     OurGame.sound.Play("endGameWin");
                 else
                     OurGame.sound.Play("endGameLose");
@@ -128,9 +128,9 @@ namespace GearHead
             OurGame.SpriteBatch.Draw(fadeTexture, Vector2.Zero, new Color(colVec4));
 
             // Status 1 shows congratulations, 2 shows game over, and other values show neither.
-            if (OurGame.GameOverState.EndGameStatus == 1)
+            if (OurGame.GameOverState.EndGameStatus == (int)GameStatuses.Win)
                 OurGame.SpriteBatch.Draw(congratsTexture, new Vector2(309, 305), Color.White);
-            else if (OurGame.GameOverState.EndGameStatus == 2)
+            else if (OurGame.GameOverState.EndGameStatus == (int)GameStatuses.Lose)
                 OurGame.SpriteBatch.Draw(gameOverTexture, new Vector2(419, 320), Color.White);
 
 

@@ -15,7 +15,7 @@ namespace GearHead
         /// <summary>
         /// Starts at 0, which draws neither scene; the caller sets 1 or 2 before switching here.
         /// </summary>
-        int endGameStatus = 0;
+        int endGameStatus = (int)GameStatuses.Play;
 
         Texture2D loseTexture;
         Texture2D winTexture;
@@ -115,7 +115,7 @@ namespace GearHead
 
                 // The win scenery keeps scrolling behind the credits so the background does not
                 // freeze.
-                if (endGameStatus == 1)
+                if (endGameStatus == (int)GameStatuses.Win)
                 {
                     ///
                     //Move background; first hills to emphisize motion
@@ -167,7 +167,7 @@ namespace GearHead
                 gameFlashFast = !gameFlashFast;
             }
 
-            if (endGameStatus == 1)
+            if (endGameStatus == (int)GameStatuses.Win)
             {
                 ///
                 //Move background; first hills to emphisize motion
@@ -196,7 +196,7 @@ namespace GearHead
                 // The broken car sheet has 3 frames and the fixed car 2; the modulo keeps frame
                 // inside the strip Draw cuts from.
                 frame++;
-                if (endGameStatus == 2)
+                if (endGameStatus == (int)GameStatuses.Lose)
                 {
                     frame %= 3;
                 }
@@ -219,7 +219,7 @@ namespace GearHead
             OurGame.SpriteBatch.Draw(cloudTexture, Vector2.Zero, Color.White);
             switch (endGameStatus)
             {
-                case 1:
+                case (int)GameStatuses.Win:
                     for (int i = 0; i < 2; i++)
                     {
                         OurGame.SpriteBatch.Draw(mountainTexture, mountainPos[i], Color.White);
@@ -233,7 +233,7 @@ namespace GearHead
                     // starts at x = 576.
                     OurGame.SpriteBatch.Draw(fixedCarTexture, new Vector2(356, carPos.Y), new Rectangle(576 * frame, 0, 576, 192), Color.White);
                     break;
-                case 2:
+                case (int)GameStatuses.Lose:
                     OurGame.SpriteBatch.Draw(mountainTexture, new Vector2(0, 264), Color.White);
                     OurGame.SpriteBatch.Draw(hillTexture, new Vector2(0, 462), Color.White);
                     OurGame.SpriteBatch.Draw(loseTexture, new Vector2(364, 267), Color.White);

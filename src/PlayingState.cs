@@ -480,7 +480,7 @@ namespace GearHead
             closeRects = null;
             closeRects = new List<Rectangle>();
             trialComplete = false;
-            OurGame.GameOverState.EndGameStatus = 0;
+            OurGame.GameOverState.EndGameStatus = (int)GameStatuses.Play;
             gameOver = false;
             levelComplete = false;
             parts = 0;
@@ -665,7 +665,7 @@ namespace GearHead
                 // try.
                 if (mySprite.Lives < 0)
                 {
-                    OurGame.GameOverState.EndGameStatus = 2;
+                    OurGame.GameOverState.EndGameStatus = (int)GameStatuses.Lose;
                     OurGame.FadingState.Volume = OurGame.musicVolume / 10.0f;
                     OurGame.FadingState.MusicFade = true;
                     GameManager.PushState(OurGame.FadingState.Value, OurGame.controllingPlayer);
@@ -714,7 +714,7 @@ namespace GearHead
                 OurGame.sound.Play("DieSound");
                 mySprite.Lives -= 1;
                 isDying = true;
-                mySprite.AnimType = 6;
+                mySprite.AnimType = (int)AnimationType.Die;
                 dieCounter = 90;
 
             }
@@ -759,7 +759,7 @@ namespace GearHead
             if (firstRun == false && readyCounter > 0)
             {
                 OurGame.sound.ResumeCategory("Music");
-                mySprite.AnimType = 1;
+                mySprite.AnimType = (int)AnimationType.NoneRight;
                 mySprite.update(gameTime);
                 readyCounter -= 1;
                 // The clock restarts at three minutes when the countdown finishes.
@@ -774,9 +774,9 @@ namespace GearHead
 
             // currentLevel passes 11 only after the last level is completed. EndGameStatus 1 marks
             // a win, and the check ensures the fade is pushed once.
-            if (currentLevel > 11 && OurGame.GameOverState.EndGameStatus != 1)
+            if (currentLevel > 11 && OurGame.GameOverState.EndGameStatus != (int)GameStatuses.Win)
             {
-                OurGame.GameOverState.EndGameStatus = 1;
+                OurGame.GameOverState.EndGameStatus = (int)GameStatuses.Win;
 
                 OurGame.FadingState.Volume = OurGame.musicVolume / 10.0f;
                 OurGame.FadingState.MusicFade = true;
@@ -939,7 +939,7 @@ namespace GearHead
 
             if (isDying)
             {
-                mySprite.AnimType = 6;
+                mySprite.AnimType = (int)AnimationType.Die;
             }
 
             // A true result from the player update plays the ratchet sound.
@@ -1175,11 +1175,11 @@ namespace GearHead
                 {
                     if (mySprite.Direction == FacingDirection.Left)
                     {
-                        mySprite.AnimType = 4;
+                        mySprite.AnimType = (int)AnimationType.JumpLeft;
                     }
                     else
                     {
-                        mySprite.AnimType = 5;
+                        mySprite.AnimType = (int)AnimationType.JumpRight;
                     }
                     mySprite.Velocity += new Vector2(0, -20);
                 }
@@ -1189,7 +1189,7 @@ namespace GearHead
                 mySprite.Direction = FacingDirection.Right;
                 if (mySprite.Velocity.Y == 0)
                 {
-                    mySprite.AnimType = 3;
+                    mySprite.AnimType = (int)AnimationType.RunRight;
                 }
                 if ((pos[0] + mySprite.Position).X < rightMax)
                 {
@@ -1224,7 +1224,7 @@ namespace GearHead
                 mySprite.Direction = FacingDirection.Left;
                 if (mySprite.Velocity.Y == 0)
                 {
-                    mySprite.AnimType = 2;
+                    mySprite.AnimType = (int)AnimationType.RunLeft;
                 }
                 if ((mySprite.Position + pos[0]).X > leftMax)
                 {
@@ -1256,11 +1256,11 @@ namespace GearHead
                 mySprite.Velocity = new Vector2(0, mySprite.Velocity.Y);
                 if (mySprite.Direction == FacingDirection.Left)
                 {
-                    mySprite.AnimType = 0;
+                    mySprite.AnimType = (int)AnimationType.NoneLeft;
                 }
                 if (mySprite.Direction == FacingDirection.Right)
                 {
-                    mySprite.AnimType = 1;
+                    mySprite.AnimType = (int)AnimationType.NoneRight;
                 }
             }
             // Any vertical motion off a platform forces the jump animation and restarts it from
@@ -1269,11 +1269,11 @@ namespace GearHead
             {
                 if (mySprite.Direction == FacingDirection.Left)
                 {
-                    mySprite.AnimType = 4;
+                    mySprite.AnimType = (int)AnimationType.JumpLeft;
                 }
                 else
                 {
-                    mySprite.AnimType = 5;
+                    mySprite.AnimType = (int)AnimationType.JumpRight;
                 }
                 mySprite.CurrentFrame = 0;
             }
@@ -1294,11 +1294,11 @@ namespace GearHead
                 {
                     if (mySprite.Direction == FacingDirection.Left)
                     {
-                        mySprite.AnimType = 4;
+                        mySprite.AnimType = (int)AnimationType.JumpLeft;
                     }
                     else
                     {
-                        mySprite.AnimType = 5;
+                        mySprite.AnimType = (int)AnimationType.JumpRight;
                     }
                     mySprite.Velocity += Vector2.UnitY * -20;
                 }
@@ -1309,7 +1309,7 @@ namespace GearHead
                 mySprite.Direction = FacingDirection.Right;
                 if (mySprite.Velocity.Y == 0)
                 {
-                    mySprite.AnimType = 3;
+                    mySprite.AnimType = (int)AnimationType.RunRight;
                 }
                 if ((pos[0] + mySprite.Position).X < rightMax)
                 {
@@ -1340,7 +1340,7 @@ namespace GearHead
                 mySprite.Direction = FacingDirection.Left;
                 if (mySprite.Velocity.Y == 0)
                 {
-                    mySprite.AnimType = 2;
+                    mySprite.AnimType = (int)AnimationType.RunLeft;
                 }
                 if ((mySprite.Position + pos[0]).X > leftMax)
                 {
@@ -1370,22 +1370,22 @@ namespace GearHead
                 mySprite.Velocity = new Vector2(0, mySprite.Velocity.Y);
                 if (mySprite.Direction == FacingDirection.Left)
                 {
-                    mySprite.AnimType = 0;
+                    mySprite.AnimType = (int)AnimationType.NoneLeft;
                 }
                 if (mySprite.Direction == FacingDirection.Right)
                 {
-                    mySprite.AnimType = 1;
+                    mySprite.AnimType = (int)AnimationType.NoneRight;
                 }
             }
             if ((double)mySprite.Velocity.Y != 0 && !onPlatform)
             {
                 if (mySprite.Direction == FacingDirection.Left)
                 {
-                    mySprite.AnimType = 4;
+                    mySprite.AnimType = (int)AnimationType.JumpLeft;
                 }
                 else
                 {
-                    mySprite.AnimType = 5;
+                    mySprite.AnimType = (int)AnimationType.JumpRight;
                 }
                 mySprite.CurrentFrame = 0;
             }
@@ -1452,7 +1452,7 @@ namespace GearHead
                                 mySprite.VelocityY -= 10;
                                 mySprite.VelocityX = 0;
                                 isDying = true;
-                                mySprite.AnimType = 6;
+                                mySprite.AnimType = (int)AnimationType.Die;
                                 dieCounter = 90;
                                 break;
                             }
