@@ -164,11 +164,11 @@ namespace GearHead
 
 
             // A tile index such as 85 gives column 5 and row 2, so tx = 0.125 and ty = 0.2.
-            int value = frameSequence[animType, currentFrame] % 40;
-            int line = frameSequence[animType, currentFrame] / 40;
+            int xTile = frameSequence[animType, currentFrame] % 40;
+            int yTile = frameSequence[animType, currentFrame] / 40;
 
-            Single tx = (Single)(value) / 40;
-            Single ty = (Single)(line) / 10;
+            Single tx = (Single)(xTile) / 40;
+            Single ty = (Single)(yTile) / 10;
 
             // The 0.001 inset keeps top-left samples off the neighboring tile; TileScale stretches
             // the far corner over several tiles.

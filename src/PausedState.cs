@@ -318,7 +318,7 @@ namespace GearHead
 
             menuPosition = menuCenterPosition;
 
-            int yPos = 550, yPos2 = 700;
+            int yPos = 550, xPos = 700;
 
             if (Guide.IsTrialMode == false)
             {
@@ -339,11 +339,11 @@ namespace GearHead
 
 
             if (selected == 1)
-                OurGame.SpriteBatch.DrawString(OurGame.gameFont, (OurGame.musicVolume * 10) + "%", new Vector2(yPos2 + 50, yPos),
+                OurGame.SpriteBatch.DrawString(OurGame.gameFont, (OurGame.musicVolume * 10) + "%", new Vector2(xPos + 50, yPos),
                     Color.Yellow);
 
             if (selected == 2)
-                OurGame.SpriteBatch.DrawString(OurGame.gameFont, (OurGame.sfxVolume * 10) + "%", new Vector2(yPos2 + 50, yPos),
+                OurGame.SpriteBatch.DrawString(OurGame.gameFont, (OurGame.sfxVolume * 10) + "%", new Vector2(xPos + 50, yPos),
                                              Color.Yellow);
 
 

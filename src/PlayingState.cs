@@ -451,7 +451,7 @@ namespace GearHead
         /// The caller must run setMap afterwards, and effect must already exist because its Texture
         /// is set here.
         /// </summary>
-        public void LoadWorldInformatin(Level l)
+        public void LoadWorldInformation(Level l)
         {
             LoadMap("Content\\Maps\\" + l.MapData);
             world.BackgroundTexture = Content.Load<Texture2D>(l.BackGroundImage);
@@ -472,7 +472,7 @@ namespace GearHead
 
         /// <summary>
         /// Resets everything for a new run from level 0. The order matters: world must exist before
-        /// LoadWorldInformatin, effect must be created before it sets effect.Texture, and setMap
+        /// LoadWorldInformation, effect must be created before it sets effect.Texture, and setMap
         /// must follow the map load.
         /// </summary>
         public void StartGame()
@@ -509,7 +509,7 @@ namespace GearHead
             effect.TextureEnabled = true;
             effect.DiffuseColor = Color.White.ToVector3();
 
-            LoadWorldInformatin(levels[currentLevel]);
+            LoadWorldInformation(levels[currentLevel]);
 
             setMap();
             
@@ -787,7 +787,7 @@ namespace GearHead
             // currentLevel was already advanced when the goal was reached.
             if (loadLevel && currentLevel <= 11)
             {
-                LoadWorldInformatin(levels[currentLevel]);
+                LoadWorldInformation(levels[currentLevel]);
     
                 setMap();
 

@@ -155,10 +155,10 @@ namespace GearHead
         //tileNum is the number of the tile in the chunk
         public void InitializeVertices(int r, int c, short texType, int tileNum)
         {
-            //Position is the xy value of the vertex, cooridinate 
+            //Position is the xy value of the vertex, coordinate 
             //is what place on image file it corresponds too
             Vector3 position;
-            Vector2 cooridinate;
+            Vector2 coordinate;
 
 
             //********** SCREEN COORIDINATES *****************//
@@ -182,17 +182,17 @@ namespace GearHead
             //************* Texture Coordinates ***********///
             //The texture holds 40 cells per row, each cell is 0.025 wide
             //and 0.1 high, so the column is texType % 40 and the row texType / 40
-            int a = texType % 40;
-            int d = texType / 40;
+            int xTile = texType % 40;
+            int yTile = texType / 40;
 
             //the 0.001f offset makes sure we aren't picking up
             //black lines that sometimes occur in between cells
-            float v = a * 0.025f + 0.001f;
+            float left = xTile * 0.025f + 0.001f;
             // The right and bottom edges have no inset, only the left and top get the 0.001
             // offset.
-            float w = a * 0.025f + 0.025f;
-            float x = d * 0.1f + 0.001f;
-            float y = d * 0.1f + 0.1f;
+            float right = xTile * 0.025f + 0.025f;
+            float top = yTile * 0.1f + 0.001f;
+            float bottom = yTile * 0.1f + 0.1f;
 
             //get the right position from screen location (matrix),
             //tileSize is element of triangle
@@ -200,8 +200,8 @@ namespace GearHead
 
             //p1 = left top
             position = new Vector3(0, 0, 0) + scrLoc * tileSize;
-            cooridinate = new Vector2(v, x);
-            vertList.Add(new VertexPositionTexture(position, cooridinate));
+            coordinate = new Vector2(left, top);
+            vertList.Add(new VertexPositionTexture(position, coordinate));
 
             // Records the tile's pixel rectangle and its raw map value (still 1-based) for
             // collision.
@@ -210,18 +210,18 @@ namespace GearHead
 
             //p2 = right bottom
             position = new Vector3(tileSize, tileSize, 0) + scrLoc * tileSize;
-            cooridinate = new Vector2(w, y);
-            vertList.Add(new VertexPositionTexture(position, cooridinate));
+            coordinate = new Vector2(right, bottom);
+            vertList.Add(new VertexPositionTexture(position, coordinate));
 
             //p3 = left bottom
             position = new Vector3(0, tileSize, 0) + scrLoc * tileSize;
-            cooridinate = new Vector2(v, y);
-            vertList.Add(new VertexPositionTexture(position, cooridinate));
+            coordinate = new Vector2(left, bottom);
+            vertList.Add(new VertexPositionTexture(position, coordinate));
 
             //p4 = right top
             position = new Vector3(tileSize, 0, 0) + scrLoc * tileSize;
-            cooridinate = new Vector2(w, x);
-            vertList.Add(new VertexPositionTexture(position, cooridinate));
+            coordinate = new Vector2(right, top);
+            vertList.Add(new VertexPositionTexture(position, coordinate));
         }
 
         //tileNum is like row number in terms of a matrix

@@ -14,7 +14,7 @@ namespace GearHead
         /// </summary>
         private int[,] foreGround; 
         private int[,] gameMap; 
-        private int[,] enemyMap; 
+        private int[,] coinMap; 
         private int[,] nearBackground0; 
         private int[,] nearBackground1;
         private int[,] midBackground0; 
@@ -49,13 +49,10 @@ namespace GearHead
             get { return gameMap; }
             set { gameMap = value; }
         }
-        /// <summary>
-        /// CoinMap exposes the enemyMap field; both names refer to the same grid.
-        /// </summary>
         public int[,] CoinMap
         {
-            get { return enemyMap; }
-            set { enemyMap = value; }
+            get { return coinMap; }
+            set { coinMap = value; }
         }
         public int[,] NearBackground0
         {
