@@ -1265,7 +1265,7 @@ namespace GearHead
             }
             // Any vertical motion off a platform forces the jump animation and restarts it from
             // frame 0 every frame.
-            if ((double)mySprite.Velocity.Y != 0 && !onPlatform)
+            if (mySprite.Velocity.Y != 0 && !onPlatform)
             {
                 if (mySprite.Direction == FacingDirection.Left)
                 {
@@ -1377,7 +1377,7 @@ namespace GearHead
                     mySprite.AnimType = (int)AnimationType.NoneRight;
                 }
             }
-            if ((double)mySprite.Velocity.Y != 0 && !onPlatform)
+            if (mySprite.Velocity.Y != 0 && !onPlatform)
             {
                 if (mySprite.Direction == FacingDirection.Left)
                 {
