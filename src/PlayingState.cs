@@ -1879,7 +1879,7 @@ namespace GearHead
                 {
                     string t = "Time Up";
                     int offset = (int)(OurGame.bigGameFont.MeasureString(t).X / 2);
-                    DrawCrazyText(ref OurGame.bigGameFont, "Time Up", new Vector2(screenCenter.X - offset, 200), 4, Color.White);
+                    DrawCrazyText(ref OurGame.bigGameFont, t, new Vector2(screenCenter.X - offset, 200), 4, Color.White);
                 }
 
             DrawDebugHUD(gameTime);
