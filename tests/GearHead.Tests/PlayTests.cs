@@ -202,8 +202,9 @@ namespace GearHead.Tests
                 for (; box.Left / 48 == (box.Right - 1) / 48; box = d.Get<Rectangle>("BoundingRectangle", d.Player))
                     yield return d.WalkTo(d.PlayerX + 10);
                 object coinMap = d.Get<System.Array>("myMaps").GetValue(1);
-                d.Get<int[,]>("Map", coinMap)[(box.Bottom - 1) / 48, box.Left / 48] = 1;
-                d.Get<int[,]>("Map", coinMap)[(box.Bottom - 1) / 48, (box.Right - 1) / 48] = 1;
+                int[,] map = d.Get<int[,]>("Map", coinMap);
+                map[(box.Bottom - 1) / 48, box.Left / 48] = 1;
+                map[(box.Bottom - 1) / 48, (box.Right - 1) / 48] = 1;
                 coinMap.GetType().GetMethod("BuildChunk").Invoke(coinMap, null);
                 yield return d.Until(() => d.Get<bool>("isDying"), 10, "the hazards");
                 Assert.Equal(-1, d.Get<int>("Lives", d.Player));
